@@ -362,6 +362,11 @@ public class AvatarHandler : SceneSingleton<AvatarHandler>
 
     public void ResetAllColors()
     {
+        foreach (var c in baseColorDico)
+        {
+            ColorDico[c.Key] = new ColorExtended(c.Value);
+        }
+        UpdateColor();
     }
 
     // --------------------------------- CYTENEX ---------------------------------

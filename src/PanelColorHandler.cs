@@ -57,9 +57,8 @@ public class PanelColorHandler : SceneSingleton<PanelColorHandler> {
         color.R = PanelColorPicker.Color.r;
         color.G = PanelColorPicker.Color.g;
         color.B = PanelColorPicker.Color.b;
-        // This is the product over 3, not the mean: r = g = b = 1 gives 0.33, and any channel at 0
-        // gives 0.
-        color.Lum = ((PanelColorPicker.Color.r * PanelColorPicker.Color.g * PanelColorPicker.Color.b) / 3f);
+        // The grey level is the mean of the three channels: r = g = b = 1 gives 1.
+        color.Lum = ((PanelColorPicker.Color.r + PanelColorPicker.Color.g + PanelColorPicker.Color.b) / 3f);
         if (AvatarHandler.Instance.UpdateColor != null) {
             AvatarHandler.Instance.UpdateColor();
         }

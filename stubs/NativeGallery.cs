@@ -1,0 +1,28 @@
+// Stand-in for the NativeGallery plug-in: the permission starts at ShouldAsk and a request grants it
+// (a test may set Denied); a saved image is a PNG file in persistentDataPath/<album>/.
+using System;
+using System.IO;
+using UnityEngine;
+
+public static class NativeGallery
+{
+    public enum Permission { Denied, Granted, ShouldAsk }
+
+    public static Permission permission = Permission.ShouldAsk;
+
+    public static Permission CheckPermission() => permission;
+
+    public static Permission RequestPermission()
+    {
+        if (permission == Permission.ShouldAsk) permission = Permission.Granted;
+        return permission;
+    }
+
+    public static void SaveImageToGallery(Texture2D image, string album, string filename, Action<string> callback)
+    {
+        string path = Path.Combine(Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, album)).FullName, filename + ".png");
+        File.WriteAllBytes(path, image.EncodeToPNG());
+        Console.WriteLine("gallery: " + path);
+        callback(path);
+    }
+}
