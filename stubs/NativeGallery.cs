@@ -12,11 +12,7 @@ public static class NativeGallery
 
     public static Permission CheckPermission() => permission;
 
-    public static Permission RequestPermission()
-    {
-        if (permission == Permission.ShouldAsk) permission = Permission.Granted;
-        return permission;
-    }
+    public static Permission RequestPermission() => permission = Permission.Granted;
 
     public static void SaveImageToGallery(Texture2D image, string album, string filename, Action<string> callback)
     {

@@ -72,7 +72,8 @@ namespace UnityEngine
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
-        /// <summary>Like Unity's serializer, leaves no serialized List or UnityEvent field null.</summary>
+        /// <summary>Like Unity's serializer, leaves no serialized List or UnityEvent field null. Scenes are
+        /// built before they load, so the component is woken with the scene.</summary>
         public T AddComponent<T>() where T : Component, new()
         {
             var component = new T { gameObject = this };
@@ -83,7 +84,6 @@ namespace UnityEngine
                         field.SetValue(component, Activator.CreateInstance(field.FieldType));
             components.Add(component);
             if (component is Transform t) transform = t;
-            if (activeInHierarchy && inScene) Engine.Wake(this);
             return component;
         }
 

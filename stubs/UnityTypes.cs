@@ -13,7 +13,6 @@ namespace UnityEngine
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-        public override string ToString() => FormattableString.Invariant($"({x}, {y})");
     }
 
     public struct Vector3
@@ -176,7 +175,7 @@ namespace UnityEngine
         public static void Save() => File.WriteAllLines(FilePath, values.Select(p => p.Key + "=" + p.Value));
     }
 
-    public enum RuntimePlatform { Android, IPhonePlayer, OSXPlayer, LinuxPlayer }
+    public enum RuntimePlatform { Android, IPhonePlayer, OSXPlayer }
 
     public static class Application
     {
