@@ -277,8 +277,10 @@ namespace UnityEngine
         internal static IEnumerable<GameObject> Objects() => roots.SelectMany(Tree);
         static IEnumerable<GameObject> Tree(GameObject go) => go.transform.children.SelectMany(c => Tree(c.gameObject)).Prepend(go);
 
+        /// <summary>Awake (once) and OnEnable for an active object and its active children; an inactive one waits.</summary>
         internal static void Wake(GameObject go)
         {
+            if (!go.activeInHierarchy) return;
             foreach (var m in go.components.OfType<MonoBehaviour>().ToList())
             {
                 if (!m.awoken)
@@ -289,7 +291,7 @@ namespace UnityEngine
                 }
                 if (m.enabled && go.activeInHierarchy) Call(m, "OnEnable");
             }
-            foreach (var child in go.transform.children.ToList()) if (child.gameObject.activeInHierarchy) Wake(child.gameObject);
+            foreach (var child in go.transform.children.ToList()) Wake(child.gameObject);
         }
 
         internal static void Sleep(GameObject go)
