@@ -406,7 +406,7 @@ public class AvatarHandler : SceneSingleton<AvatarHandler>
 
         foreach (var collection in LayerDico)
         {
-            if (collection.Key == customisationElement.FolderId)
+            if (customisationElement != null && collection.Key == customisationElement.FolderId)
             {
                 collection.Value.Data = customisationElement;
             }

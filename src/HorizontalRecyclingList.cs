@@ -77,8 +77,8 @@ public class HorizontalRecyclingList : ClassicSRIA<CellViewsHolder> {
             vh.Customisation = CustomisationList[Data[vh.ItemIndex].imageIndex];
             vh.cellHandler.CustomisationType = vh.Customisation.CustomisationType;
         }
-        // When both branches run, Category is set and the cell is treated as a category.
-        if (CategorieList.Count >= Data.Count) {
+        // Parts win over categories when both lists are long enough, as in Start.
+        else if (CategorieList.Count >= Data.Count) {
             vh.Category = CategorieList[Data[vh.ItemIndex].imageIndex];
             vh.cellHandler.CustomisationType = vh.Category.CustomisationType;
         }

@@ -12,6 +12,8 @@ public class AvatarTests : AppTest
         Assert.Equal("Parts/20/normal_H/1", app.Avatar.Background.image.sprite.name);
         Assert.StartsWith("categories: [Corps], Cheveux, Chapeau,", Screen("categories"));
         Assert.Equal("parts: 1, 4", Screen("parts"));
+        app.Avatar.UpdateCustomisation();
+        Assert.Equal(new[] { 14, 10, 9, 5 }, Layers);
     }
 
     [Fact]
@@ -23,6 +25,9 @@ public class AvatarTests : AppTest
         Assert.False(app.Game.ColorButton.activeSelf);
         Do("category 9");
         Assert.True(app.Game.ColorButton.activeSelf);
+        app.PartList.CategorieList = app.Game.Categories;
+        Do("category 1", "part 1");
+        Assert.Equal(1, On(CustomisationType.Hair));
     }
 
     [Fact]
