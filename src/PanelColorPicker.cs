@@ -50,8 +50,8 @@ public class PanelColorPicker : MonoBehaviour
             Rect rect = rt.rect;
             // Uses the main camera to map the screen point into the panel's local space.
             RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, Input.mousePosition, Camera.main, out localpoint);
-            int pixelX = Mathf.Clamp(0, (int)(((localpoint.x - rect.x) * tex.width) / rect.width), tex.width);
-            int pixelY = Mathf.Clamp(0, (int)(((localpoint.y - rect.y) * tex.height) / rect.height), tex.height);
+            int pixelX = Mathf.Clamp((int)(((localpoint.x - rect.x) * tex.width) / rect.width), 0, tex.width - 1);
+            int pixelY = Mathf.Clamp((int)(((localpoint.y - rect.y) * tex.height) / rect.height), 0, tex.height - 1);
             // GetPixel reads the sprite's whole texture, so the sprite must fill its texture and
             // the texture must be readable.
             Color = tex.GetPixel(pixelX, pixelY);

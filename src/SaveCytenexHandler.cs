@@ -21,6 +21,7 @@ public class SaveCytenexHandler : SceneSingleton<SaveCytenexHandler>
         Debug.Log("ShareImage");
         var img = RenderTexture.toTexture2D(512, 512);
         SceneSingleton<ShareImageHandler>.Instance.ShareScreenshotWithText(string.Empty, img);
+        Destroy(img);
 
     }
 
@@ -45,10 +46,19 @@ public class SaveCytenexHandler : SceneSingleton<SaveCytenexHandler>
             FlashImage.SetActive(true);
             PhotoObject.SetActive(true);
 
-            SceneSingleton<GameManager>.Instance.SetInfoMessage("Cytenex enregistré dans la galerie");
             Texture2D tex2D = RenderTexture.toTexture2D(512, 512);
             string timeStamp = System.DateTime.Now.ToString("yyyMMddHHmmss");
-            NativeGallery.SaveImageToGallery(tex2D, "Cytenex", "Cytenex-" + timeStamp, (string message) => Debug.Log("Save ok :D : Cytenex - " + timeStamp));
+            NativeGallery.SaveImageToGallery(tex2D, "Cytenex", "Cytenex-" + timeStamp, (string error) =>
+            {
+                if (error != null)
+                {
+                    Debug.LogError("Save failed : " + error);
+                    return;
+                }
+                SceneSingleton<GameManager>.Instance.SetInfoMessage("Cytenex enregistré dans la galerie");
+                Debug.Log("Save ok :D : Cytenex - " + timeStamp);
+            });
+            Destroy(tex2D);
 
             yield return new WaitForSeconds(1f);
 

@@ -1,5 +1,6 @@
 // Stand-in for the NativeGallery plug-in: the permission starts at ShouldAsk and a request grants it
-// (a test may set Denied); a saved image is a PNG file in persistentDataPath/<album>/.
+// (a test may set Denied); a saved image is a PNG file in persistentDataPath/<album>/. The callback
+// gets null, or the error when the file cannot be written.
 using System;
 using System.IO;
 using UnityEngine;
@@ -17,8 +18,9 @@ public static class NativeGallery
     public static void SaveImageToGallery(Texture2D image, string album, string filename, Action<string> callback)
     {
         string path = Path.Combine(Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, album)).FullName, filename + ".png");
-        File.WriteAllBytes(path, image.EncodeToPNG());
+        try { File.WriteAllBytes(path, image.EncodeToPNG()); }
+        catch (IOException e) { callback(e.Message); return; }
         Console.WriteLine("gallery: " + path);
-        callback(path);
+        callback(null);
     }
 }

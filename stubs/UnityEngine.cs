@@ -42,7 +42,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            var go = (GameObject)obj;
+            if (obj is not GameObject go) { obj.destroyed = true; return; }
             if (go.destroyed) return;
             if (go.activeInHierarchy && go.inScene) Engine.Sleep(go);
             go.Kill();
