@@ -79,7 +79,7 @@ public class AvatarHandler : SceneSingleton<AvatarHandler>
                 {
                     foreach (var c in value.CustomisationList)
                     {
-                        if (c.CustomisationType == CustomisationType.Hair && SceneSingleton<AvatarHandler>.Instance.hatIsSelected && !SceneSingleton<GameManager>.Instance.Configuration.AllowedHairWithHat.Contains(c.id))
+                        if (c.CustomisationType == CustomisationType.Hair && hatIsSelected && !SceneSingleton<GameManager>.Instance.Configuration.AllowedHairWithHat.Contains(c.id))
                         {
                             c.Disabled = true;
                         }
@@ -249,7 +249,7 @@ public class AvatarHandler : SceneSingleton<AvatarHandler>
                     CustomisationDico.TryGetValue(CustomisationType.Hair, out var hair);
                     if (hair != null && hair.id != 0 && !SceneSingleton<GameManager>.Instance.Configuration.AllowedHairWithHat.Contains(hair.id))
                     {
-                        CustomisationDico[CustomisationType.Hair] = SceneSingleton<AvatarHandler>.Instance.DefaultHairWithHat;
+                        CustomisationDico[CustomisationType.Hair] = DefaultHairWithHat;
                         CustomisationDico[CustomisationType.Hair].isNew = true;
                     }
                     CustomisationDico.TryGetValue(CustomisationType.Mask, out var mask);
@@ -349,10 +349,10 @@ public class AvatarHandler : SceneSingleton<AvatarHandler>
 
     public void RemoveAll()
     {
-        foreach (var type in LayerDico)
+        foreach (var layer in LayerDico)
         {
-            Destroy(type.Value.gameObject);
-            type.Value.Data = null;
+            Destroy(layer.Value.gameObject);
+            layer.Value.Data = null;
         }
 
         CustomisationDico.Clear();
@@ -373,25 +373,20 @@ public class AvatarHandler : SceneSingleton<AvatarHandler>
 
     public void ClearColor()
     {
-
-        ColorExtended extendedColor = null;
         switch (SelectedCategory.CustomisationType)
         {
             case CustomisationType.Nose:
             case CustomisationType.Chin:
-                extendedColor = new ColorExtended(baseColorDico[CustomisationType.Body]);
-                ColorDico[CustomisationType.Body] = extendedColor;
+                ColorDico[CustomisationType.Body] = new ColorExtended(baseColorDico[CustomisationType.Body]);
                 break;
             default:
-                extendedColor = new ColorExtended(baseColorDico[SelectedCategory.CustomisationType]);
-                ColorDico[SelectedCategory.CustomisationType] = extendedColor;
+                ColorDico[SelectedCategory.CustomisationType] = new ColorExtended(baseColorDico[SelectedCategory.CustomisationType]);
                 break;
         }
         
 
         UpdateColor();
         SceneSingleton<GameManager>.Instance.SetInfoMessage("Couleur de base pour cette customisation");
-        return;
     }
     // --------------------------------- UTILITY ---------------------------------
     public void UpdateCustomisation(eGroupCustomisationData customisationElement = null)
@@ -404,11 +399,11 @@ public class AvatarHandler : SceneSingleton<AvatarHandler>
             LayerDico.Add(customisationElement.FolderId, imageElement);
         }
 
-        foreach (var collection in LayerDico)
+        foreach (var layer in LayerDico)
         {
-            if (customisationElement != null && collection.Key == customisationElement.FolderId)
+            if (customisationElement != null && layer.Key == customisationElement.FolderId)
             {
-                collection.Value.Data = customisationElement;
+                layer.Value.Data = customisationElement;
             }
         }
     }
