@@ -179,17 +179,14 @@ public class HorizontalRecyclingList : ClassicSRIA<CellViewsHolder> {
         Data.Capacity = newCount;
 
         for (int i = 0; i < newCount; ++i) {
-            var imgModel = CreateNewModel(i);
-            Data.Add(imgModel);
+            Data.Add(CreateNewModel(i));
         }
 
         ResetItems(Data.Count);
     }
 
     CellModel CreateNewModel(int index) {
-        var imgModel = new CellModel() { imageIndex = index };
-
-        return imgModel;
+        return new CellModel() { imageIndex = index };
     }
     #endregion
 }

@@ -107,9 +107,8 @@ public class ImageElement : MonoBehaviour {
                 sprite = null;
             }
         } else {
-            Sprite sprite = null;
             // A body-specific sprite is tried first, and the normal_H version is the fallback.
-            sprite = Resources.Load<Sprite>("Parts/" + Data.FolderId + "/" + AvatarHandler.Instance.BodySelected.ToString() + "/" + Data.id);
+            Sprite sprite = Resources.Load<Sprite>("Parts/" + Data.FolderId + "/" + AvatarHandler.Instance.BodySelected.ToString() + "/" + Data.id);
             if (sprite == null) {
                 sprite = Resources.Load<Sprite>("Parts/" + Data.FolderId + "/" + "normal_H/" + Data.id);
             }

@@ -34,7 +34,7 @@ public class PanelColorPicker : MonoBehaviour
     /// </summary>
     private void OnEnable()
     {
-        hueKnob.transform.localPosition = new Vector2(0, 0);
+        hueKnob.transform.localPosition = Vector3.zero;
     }
 
     void Update()
@@ -42,7 +42,7 @@ public class PanelColorPicker : MonoBehaviour
         // The knob moves only while the pointer is inside the panel's rect.
         if (Input.GetMouseButton(0) && GetLocalMouse(HSVPanel, out Vector2 localMouse))
         {
-            hueKnob.transform.localPosition = new Vector2(localMouse.x, localMouse.y);
+            hueKnob.transform.localPosition = localMouse;
             Texture2D tex = HSVImage.sprite.texture;
 
             Vector2 localpoint;
